@@ -20,6 +20,7 @@ namespace WindowsPhone
 		private readonly UIElement _element;
 		private readonly TextReader _input;
 		private readonly TextWriter _output;
+		private Application _application;
 		private bool _inBackground;
 
 		// A phone that shows pElement, or the app's pages when it is null.
@@ -34,6 +35,7 @@ namespace WindowsPhone
 		public static void Run(Application pApplication)
 		{
 			Phone phone = new Phone(null, Console.In, Console.Out);
+			phone._application = pApplication;
 			phone.RaiseLifetime(s => s.RaiseLaunching());
 			XElement manifest = XDocument.Load(XamlReader.GetResourceStream(new Uri("/Properties/WMAppManifest.xml", UriKind.Relative))).Root;
 			string startPage = manifest.Descendants().First(e => e.Name.LocalName == "DefaultTask").Attribute("NavigationPage").Value;
@@ -72,7 +74,7 @@ namespace WindowsPhone
 					TextBox textBox = Shown(Screen).OfType<TextBox>().FirstOrDefault(t => t.Name == nameAndText[0]);
 					if (textBox == null || !textBox.IsEnabled)
 					{
-						Say("no text box to type in: " + nameAndText[0]);
+						Say(textBox == null ? "no text box " + nameAndText[0] : nameAndText[0] + " is disabled");
 						break;
 					}
 					textBox.Focus();
@@ -143,7 +145,7 @@ namespace WindowsPhone
 
 		private void RaiseLifetime(Action<PhoneApplicationService> pRaise)
 		{
-			foreach (PhoneApplicationService service in Application.Current.ApplicationLifetimeObjects.OfType<PhoneApplicationService>())
+			foreach (PhoneApplicationService service in _application.ApplicationLifetimeObjects.OfType<PhoneApplicationService>())
 			{
 				pRaise(service);
 			}

@@ -43,16 +43,16 @@ namespace Dialer.Tests
 			Run(storage, SaveSettings("2125551234", string.Empty));
 			string printed = Run(storage, "tap settings", "type textBoxGVAccessNumber 999", "tap cancel", "tap settings");
 			Assert.DoesNotContain("Google Voice account?", printed);
-			Assert.Contains("textBoxGVAccessNumber: [2125551234]\ntextBoxPIN: []\n", LastScreen(printed).Replace("Access number\n", string.Empty));
+			Assert.Contains("textBoxGVAccessNumber: [2125551234]\n", LastScreen(printed));
+			Assert.Contains("textBoxPIN: []\n", LastScreen(printed));
 		}
 
 		[Fact]
 		public void HelpShowsAndHidesTheHelpTexts()
 		{
-			string printed = Run(NewStorage(), "tap settings", "tap yes", "tap yes", "type textBoxPIN 1", "tap help", "tap help");
-			string help = "The access number of your Google Voice account.";
-			Assert.Contains(help, printed.Substring(printed.IndexOf("> tap help"), printed.LastIndexOf("> tap help") - printed.IndexOf("> tap help")));
-			Assert.DoesNotContain(help, LastScreen(printed));
+			string[] screens = Run(NewStorage(), "tap settings", "tap yes", "tap yes", "type textBoxPIN 1", "tap help", "tap help").Split("\n> ");
+			Assert.Contains("The access number of your Google Voice account.\nThe PIN of your Google Voice account; it may be left empty.", screens[5]);
+			Assert.DoesNotContain("The access number of your Google Voice account.", screens[6]);
 		}
 
 		[Fact]

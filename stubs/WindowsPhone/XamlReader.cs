@@ -134,9 +134,10 @@ namespace WindowsPhone
 				foreach (XElement valueElement in owner.Length > 1 ? child.Elements() : new[] { child })
 				{
 					object value = Create(valueElement);
-					if (property.GetValue(pTarget) is IList)
+					IList list = property.GetValue(pTarget) as IList;
+					if (list != null)
 					{
-						((IList)property.GetValue(pTarget)).Add(value);
+						list.Add(value);
 					}
 					else
 					{

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using FenvoTor;
@@ -62,10 +63,24 @@ namespace Dialer.Tests
 		public void HistoryListsCallsNewestFirstAfterARestartAndAnEntryGoesToTheKeypad()
 		{
 			string storage = NewStorage();
-			Run(storage, Commands(SaveSettings("2125551234", "1234"), "tap 5", "tap dial", "tap delete", "tap 6", "tap dial"));
-			string printed = Run(storage, "tap history", "tap 5");
-			Assert.Matches("keypad <history>\n6\nOutgoing, .+\n5\nOutgoing, .+\n", printed);
-			Assert.Contains("<keypad> history\n5\n", LastScreen(printed));
+			// The times show in the phone's own time zone, here not UTC.
+			string zone = Environment.GetEnvironmentVariable("TZ");
+			Environment.SetEnvironmentVariable("TZ", "Asia/Kolkata");
+			TimeZoneInfo.ClearCachedData();
+			try
+			{
+				DateTime start = DateTime.Now;
+				Run(storage, Commands(SaveSettings("2125551234", "1234"), "tap 5", "tap dial", "tap delete", "tap 6", "tap dial"));
+				string printed = Run(storage, "tap history", "tap 5");
+				Assert.Matches("keypad <history>\n6\nOutgoing, .+\n5\nOutgoing, .+\n", printed);
+				Assert.Contains(Enumerable.Range(0, 60).Select(s => "Outgoing, " + start.AddSeconds(s).ToLongTimeString() + "\n"), printed.Contains);
+				Assert.Contains("<keypad> history\n5\n", LastScreen(printed));
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("TZ", zone);
+				TimeZoneInfo.ClearCachedData();
+			}
 		}
 
 		[Fact]

@@ -41,7 +41,7 @@ namespace Application1
             var dialedNumbers = DialedNumbers.LoadFromStorage();
             foreach (Interlocutor interlocutor in dialedNumbers)
             {
-                this.Items.Add(new ItemViewModel() { LineOne = interlocutor.PhoneNumber, LineTwo = "", LineThree = "Outgoing, " + interlocutor.Time.ToLongTimeString() });
+                this.Items.Add(new ItemViewModel() { LineOne = interlocutor.PhoneNumber, LineTwo = "", LineThree = "Outgoing, " + interlocutor.Time.ToLocalTime().ToLongTimeString() });
             }
             this.IsDataLoaded = true;
         }

@@ -206,8 +206,7 @@ namespace FenvoTor
         private void _popupWarning_Closed(object sender, EventArgs e)
         {
             IWarningBeforeDialingControl warning = _popupWarning.Child as IWarningBeforeDialingControl;
-            bool dialAfterClose = warning.DialAfterClose;
-            if (dialAfterClose)
+            if (warning.DialAfterClose)
             {
                 DialSettings dialSettings = DialSettings.GetInstance(_dialSettingsInstanceName);
                 Dial(dialSettings);
@@ -217,9 +216,9 @@ namespace FenvoTor
         {
             Uri resourceUri = new Uri("/FenvoTor;component/KeySounds/" + pFileName, UriKind.Relative);
             Stream soundStream = Application.GetResourceStream(resourceUri).Stream;
-            SoundEffect soundDtmfD1 = SoundEffect.FromStream(soundStream);
+            SoundEffect soundEffect = SoundEffect.FromStream(soundStream);
             FrameworkDispatcher.Update();
-            soundDtmfD1.Play(0.3f, 0, 0);
+            soundEffect.Play(0.3f, 0, 0);
         }
         public static string ToDialFormat(string pPhoneNumber, DialSettings pSettings)
         {

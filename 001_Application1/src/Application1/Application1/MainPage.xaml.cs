@@ -78,8 +78,8 @@ namespace Application1
 		
 		private void applicationBarMenuItemAbout_Click(object sender, EventArgs e)
 		{
-			Uri settingsPageUri = new Uri("/PageAbout.xaml", UriKind.Relative);
-			this.NavigationService.Navigate(settingsPageUri);
+			Uri aboutPageUri = new Uri("/PageAbout.xaml", UriKind.Relative);
+			this.NavigationService.Navigate(aboutPageUri);
 		}
 		
 		private void applicationBarMenuItemResetSettings_Click(object sender, EventArgs e)
